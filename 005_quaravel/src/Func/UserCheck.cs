@@ -44,7 +44,7 @@ namespace quaravel.Func
                         TUser u = new TUser();
                         u.Username = UserName;
                         u.Password = Password;
-                        u.Type = ret.Charges ? UserType.Pay : UserType.Test;
+                        u.Type = ret.Charges ? UserType.Normal : UserType.Test;
                         u.LoginTime = ret.LoginTime;
                         u.Expire = ret.Charges ? ret.ExpireTime : DateTime.MinValue;
                         ret.LoginUser = u;

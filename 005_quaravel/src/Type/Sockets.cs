@@ -274,8 +274,8 @@ namespace quaravel.Type
         {
             //忽略NULL类型值
             NullValueHandling = NullValueHandling.Ignore,
-            //忽略默认(本地)类型值的序列化
-            DefaultValueHandling = DefaultValueHandling.Ignore,
+            //忽略默认(本地)类型值的序列化，接收时把省略的值还原为默认值(如 Code = OK)
+            DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate,
             //序列化时写入所有对象和数组的类型
             TypeNameHandling = TypeNameHandling.All,
             //对象类型的程序集格式为简单（仅含dll名没有版本等信息）
