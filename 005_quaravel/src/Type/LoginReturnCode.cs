@@ -41,5 +41,10 @@ namespace quaravel.Type
         /// 用户已经登录
         /// </summary>
         Logged = 6,
+
+        /// <summary>
+        /// 管理员登录
+        /// </summary>
+        Admin = 7,
     }
 }

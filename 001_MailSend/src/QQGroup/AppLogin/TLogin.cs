@@ -223,7 +223,7 @@ namespace QQGroup.AppLogin
             {
                 // The user name is remembered only after a successful login.
                 AppObj.Setting.LoginUsername = txt_Username.Text;
-                if (AppObj.LoginUser.Type == UserType.免费注册用户) MsgBox.ShowInfoBox("普通注册用户只可以“连续使用5分钟、限制提取10个群的群成员、不支持导出数据功能”，若想无限制使用请联系客服购买。");
+                if (AppObj.LoginUser.Type == UserType.Test) MsgBox.ShowInfoBox("普通注册用户只可以“连续使用5分钟、限制提取10个群的群成员、不支持导出数据功能”，若想无限制使用请联系客服购买。");
                 DialogResult = DialogResult.OK;
             }
         }
@@ -233,25 +233,25 @@ namespace QQGroup.AppLogin
             TLoginReturn LoginResult = AppObj.Client.Login(UserName, Password);
             switch (LoginResult.Code)
             {
-                case LoginReturnCode.连接登录服务器失败:
+                case LoginReturnCode.CantLink:
                     MsgBox.ShowErrorBox("连接登录服务器失败");
                     return false;
-                case LoginReturnCode.登录失败:
+                case LoginReturnCode.Error:
                     MsgBox.ShowErrorBox("登录失败");
                     return false;
-                case LoginReturnCode.登录超时:
+                case LoginReturnCode.TimeOut:
                     MsgBox.ShowErrorBox("登录超时");
                     return false;
-                case LoginReturnCode.用户已经登录:
+                case LoginReturnCode.UserNameOnline:
                     MsgBox.ShowErrorBox("登录的用户已在线\n同一帐号同一时间只能一人登录！\n如果您上次异常退出程序，请2-3分钟后尝试重新登录。");
                     return false;
-                case LoginReturnCode.用户名或密码错误:
+                case LoginReturnCode.UserNameOrPasswordError:
                     MsgBox.ShowErrorBox("用户名或密码错误");
                     return false;
-                case LoginReturnCode.成功:
+                case LoginReturnCode.OK:
                 // Administrator logins are accepted like normal ones. For these codes the result
                 // is cast to the login reply type, which throws if it is another type.
-                case LoginReturnCode.管理员登录:
+                case LoginReturnCode.Admin:
                     TJsonObject_Reply_Param_Login RetData = (TJsonObject_Reply_Param_Login)LoginResult;
                     AppObj.LoginUser = RetData.LoginUser;
                     AppObj.DBUser = RetData.DBUser;
