@@ -251,7 +251,7 @@ namespace MailSend.AppStart
 
         private static void CheckTime()
         {
-            DateTime dt = ValidateNetwork.GetDatatime();
+            DateTime dt = quaravel.Func.Time.GetServerTime();
             if (dt != DateTime.MinValue)
             {
                 long ts = Math.Abs((dt - DateTime.Now).Ticks);

@@ -10,7 +10,7 @@ using MailSend.AppObject;
 using MailSend.Other;
 using MailSend.Other.Func;
 using MailSend.Other.Service;
-using RWXComLibrary.APISdk.EnumData;
+using SolbeRiaLibrary.APISdk.EnumData;
 
 namespace MailSend.AppLogin
 {
@@ -118,9 +118,9 @@ namespace MailSend.AppLogin
         {
             if (DataObj != null)
             {
-                ImageLogo.Text = PublicValue.RWXCom.GetOEM("Title");
-                LinkLabelRegAccount.Tag = PublicValue.RWXCom.GetOEM("RegLink");
-                LinkLabelChangePassword.Tag = PublicValue.RWXCom.GetOEM("ChangePWLink");
+                ImageLogo.Text = PublicValue.SolbeRia.GetOEM("Title");
+                LinkLabelRegAccount.Tag = PublicValue.SolbeRia.GetOEM("RegLink");
+                LinkLabelChangePassword.Tag = PublicValue.SolbeRia.GetOEM("ChangePWLink");
                 SkinEngine.SkinFile = Path.Combine(PathService.ResPath, "Skin.ssk");   //换肤
             }
             else
@@ -143,9 +143,9 @@ namespace MailSend.AppLogin
         {
             if (DataObj != null)
             {
-                ImageLogo.Text = PublicValue.RWXCom.GetOEM("Title");
-                LinkLabelRegAccount.Tag = PublicValue.RWXCom.GetOEM("RegLink");
-                LinkLabelChangePassword.Tag = PublicValue.RWXCom.GetOEM("ChangePWLink");
+                ImageLogo.Text = PublicValue.SolbeRia.GetOEM("Title");
+                LinkLabelRegAccount.Tag = PublicValue.SolbeRia.GetOEM("RegLink");
+                LinkLabelChangePassword.Tag = PublicValue.SolbeRia.GetOEM("ChangePWLink");
                 // This must be set before base.ShowDialog, because Load runs inside it and skips
                 // the saved credentials when a username was passed in.
                 IsUserName = UserName;
@@ -195,7 +195,7 @@ namespace MailSend.AppLogin
 
         public DialogResult Login(string UserName, string PassWord)
         {
-            Enum_ExcuteCode eec = PublicValue.RWXCom.Login(UserName, PassWord, 6);
+            Enum_ExcuteCode eec = PublicValue.SolbeRia.Login(UserName, PassWord, 6);
 
             if (eec == Enum_ExcuteCode.SUCCESS)
             {
@@ -218,14 +218,14 @@ namespace MailSend.AppLogin
                     MsgBox.ShowErrorBox("用户不存在！");
 
                     BizQQSend.AppMain.SubForm.frmYihaotong frmworkInfo = new BizQQSend.AppMain.SubForm.frmYihaotong();
-                    RWXComLibrary.APISdk.Model.UCenterOutput.OutputForGetAgentId temp = new RWXComLibrary.APISdk.Model.UCenterOutput.OutputForGetAgentId();
+                    SolbeRiaLibrary.APISdk.Model.UCenterOutput.OutputForGetAgentId temp = new SolbeRiaLibrary.APISdk.Model.UCenterOutput.OutputForGetAgentId();
                     if (PublicConst.OEM2 == "553ef1349aa9e82922a664f5c7adfaac")
                     {
-                        temp = RWXComLibrary.APISdk.ServiceAPI.GetAgentIdUtil.GetAgentId(6, TextUsername.Text, PublicConst.OEM2);
+                        temp = SolbeRiaLibrary.APISdk.ServiceAPI.GetAgentIdUtil.GetAgentId(6, TextUsername.Text, PublicConst.OEM2);
                         frmworkInfo.linkReg.Tag = temp.RegLink;
                     }
                     else
-                        frmworkInfo.linkReg.Tag = PublicValue.RWXCom.GetOEM("reglink");
+                        frmworkInfo.linkReg.Tag = PublicValue.SolbeRia.GetOEM("reglink");
                     frmworkInfo.ShowDialog();
                 }
                 else if ((int)eec == 1102)
@@ -280,12 +280,12 @@ namespace MailSend.AppLogin
 
         private void LinkLabelRegAccount_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            NetWork.OpenLink(PublicValue.RWXCom.GetOEM("reglink"));
+            NetWork.OpenLink(PublicValue.SolbeRia.GetOEM("reglink"));
         }
 
         private void LinkLabelChangePassword_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            NetWork.OpenLink(PublicValue.RWXCom.GetOEM("forgetpwlink"));
+            NetWork.OpenLink(PublicValue.SolbeRia.GetOEM("forgetpwlink"));
         }
     }
 }
