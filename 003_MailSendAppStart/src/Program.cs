@@ -80,7 +80,7 @@ namespace MailSend.AppStart
                 Version Ver = System.Environment.OSVersion.Version;
                 Version CheckVer = new Version("6.2");
 
-                if (SysPath.Substring(0, 3) == AppPath.Substring(0, 3) && Ver.CompareTo(CheckVer) >= 0)
+                if ((SysPath + "\0\0\0").Substring(0, 3) == AppPath.Substring(0, 3) && Ver.CompareTo(CheckVer) >= 0)
                 {
                     if (MessageBox.Show("检测到您的软件在系统盘下运行，可能会导致部分功能失效。若出现这种情况，请将软件文件夹移动到非系统盘下使用！是否继续运行", "检测到您的软件在系统盘下运行", MessageBoxButtons.YesNo) == DialogResult.No)
                     {

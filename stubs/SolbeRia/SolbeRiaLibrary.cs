@@ -1,7 +1,6 @@
 // Stand-in for the maker's licence SDK, a sign-in and licence service that can't be had here.
 // No accounts exist, so every login is refused; the OEM data (the server's side) is read from
 // SolbeRiaOEM.txt beside the program, one key=value a line; LoginOut is never raised.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using SolbeRiaLibrary.APISdk.EnumData;
@@ -55,7 +54,7 @@ namespace SolbeRiaLibrary.Service
         public static Dictionary<string, string> Read()
         {
             Dictionary<string, string> data = new Dictionary<string, string>();
-            foreach (string line in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SolbeRiaOEM.txt")))
+            foreach (string line in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(OemData).Assembly.Location), "SolbeRiaOEM.txt")))
             {
                 int at = line.IndexOf('=');
                 if (at > 0) data[line.Substring(0, at)] = line.Substring(at + 1);

@@ -37,6 +37,7 @@ namespace MailSend.AppLogin
             this.TextPassword = new System.Windows.Forms.TextBox();
             this.TextUsername = new System.Windows.Forms.TextBox();
             this.ButtonLogin = new System.Windows.Forms.Button();
+            this.ButtonCancel = new System.Windows.Forms.Button();
             this.SkinEngine = new Sunisoft.IrisSkin.SkinEngine(((System.ComponentModel.Component)(this)));
             this.ImageLogo = new MyPicBox();
             this.GroupBoxLogin.SuspendLayout();
@@ -129,6 +130,16 @@ namespace MailSend.AppLogin
             this.ButtonLogin.UseVisualStyleBackColor = true;
             this.ButtonLogin.Click += new System.EventHandler(this.ButtonLogin_Click);
             // 
+            // ButtonCancel
+            // 
+            this.ButtonCancel.Location = new System.Drawing.Point(12, 178);
+            this.ButtonCancel.Name = "ButtonCancel";
+            this.ButtonCancel.Size = new System.Drawing.Size(75, 23);
+            this.ButtonCancel.TabIndex = 3;
+            this.ButtonCancel.Text = "取消";
+            this.ButtonCancel.UseVisualStyleBackColor = true;
+            this.ButtonCancel.Click += new System.EventHandler(this.ButtonCancel_Click);
+            // 
             // SkinEngine
             // 
             this.SkinEngine.SerialNumber = "";
@@ -155,6 +166,7 @@ namespace MailSend.AppLogin
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(349, 207);
             this.Controls.Add(this.ButtonLogin);
+            this.Controls.Add(this.ButtonCancel);
             this.Controls.Add(this.GroupBoxLogin);
             this.Controls.Add(this.ImageLogo);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
@@ -182,6 +194,7 @@ namespace MailSend.AppLogin
         System.Windows.Forms.TextBox TextUsername;
         System.Windows.Forms.LinkLabel LinkLabelChangePassword;
         System.Windows.Forms.Button ButtonLogin;
+        System.Windows.Forms.Button ButtonCancel;
         System.Windows.Forms.LinkLabel LinkLabelRegAccount;
         /// <summary>
         /// 图像Logo
