@@ -3,6 +3,7 @@ using System.Net;
 using System.Text;
 using System.IO;
 using System.Diagnostics;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace quaravel.Update
@@ -53,9 +54,11 @@ namespace quaravel.Update
         {
             string Verfile = "http://www.softhost.example/validate/ver.asp?softid=qunchengyuan";
             string Verison = GetUrlText(new Uri(Verfile), Encoding.Default, 30);
-            if (Verison != null && Verison != "")
+            //版本号按固定格式(小数点)解析，与本机区域设置无关；不是数字的回复按连接失败处理
+            Double ServerVar;
+            if (Verison != null && Verison != "" && Double.TryParse(Verison, NumberStyles.Float, CultureInfo.InvariantCulture, out ServerVar))
             {
-                if (System.Convert.ToDouble(Verison) > Var)
+                if (ServerVar > Var)
                 {
                     MessageBox.Show(String.Format("软件已升级到 {0} 版，点击确定后软件将自动升级到最新版本。", Verison));
                     try

@@ -1,8 +1,10 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Threading;
 using MailSend.Other.Func;
 using quaravel.Update;
 using Xunit;
@@ -19,6 +21,14 @@ namespace Security.Tests
                 TUpdate.CheckUpdate(0, "http://www.softhost.example/");
                 Assert.Equal("softid=qunchengyuan", server.Requests[0].Query.TrimStart('?'));
             }
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                using (HttpStub.Text(TUpdate.Var.ToString(CultureInfo.InvariantCulture)))
+                    TUpdate.CheckUpdate(0, "http://www.softhost.example/");
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
     }
 

@@ -20,6 +20,7 @@ namespace Security.Tests
             Assert.Equal(data, BinHash.AES_Decrypt(sealedData, "key", "vector"));
             Assert.Null(BinHash.AES_Decrypt(sealedData, "other", "vector"));
             Assert.Equal(data, BinHash.AES_Decrypt(BinHash.AES_Encrypt(data, "key"), "key"));
+            Assert.NotEqual(BinHash.AES_Encrypt(data, "key"), BinHash.AES_Encrypt(data, "key"));
         }
 
         [Fact]
@@ -43,6 +44,7 @@ namespace Security.Tests
             string key = new RSACryptoServiceProvider(1024).ToXmlString(true);
             string sealedText = BinHash.RSA_Encrypt("用户 secret", key);
             Assert.Equal("用户 secret", BinHash.RSA_Decrypt(sealedText, key));
+            Assert.Null(BinHash.RSA_Encrypt(new string('x', 100), key));
         }
     }
 
@@ -152,6 +154,10 @@ namespace Security.Tests
         {
             using (HttpStub.Text("127.0.0.1"))
                 Assert.Equal("127.0.0.1", NetWork.GetNetIPAddress().ToString());
+            using (HttpStub.Text("127.0.0.1\r\n"))
+                Assert.Equal("127.0.0.1", NetWork.GetNetIPAddress().ToString());
+            using (HttpStub.Text("<html>error</html>"))
+                Assert.Null(NetWork.GetNetIPAddress());
             using (HttpStub.Text(null))
                 Assert.Null(NetWork.GetNetIPAddress());
         }

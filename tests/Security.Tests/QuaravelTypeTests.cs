@@ -177,6 +177,31 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ReceiverDataTakesOneLineDelimitedMessageAtATime()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            using (TcpClient client = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port))
+            using (TcpClient peer = listener.AcceptTcpClient())
+            {
+                Sockets sockets = new Sockets();
+                Action<string> send = text =>
+                {
+                    byte[] bytes = Encoding.UTF8.GetBytes(text);
+                    peer.GetStream().Write(bytes, 0, bytes.Length);
+                    while (client.Available < bytes.Length) Thread.Sleep(10);
+                };
+                send("{\"Code\":2003}\r\n{\"Code\":2001}\r\n{\"Code\":20");
+                Assert.Equal(TJsonObject_Reply_Code.Error_Login_UserNameOrPasswordError, sockets.ReceiverData<TJsonObject_Reply>(client).Code);
+                Assert.Equal(TJsonObject_Reply_Code.Error_Login_Error, sockets.ReceiverData<TJsonObject_Reply>(client).Code);
+                Assert.Null(sockets.ReceiverData<TJsonObject_Reply>(client));
+                send("05}\r\n");
+                Assert.Equal(TJsonObject_Reply_Code.Error_Login_Logged, sockets.ReceiverData<TJsonObject_Reply>(client).Code);
+            }
+            listener.Stop();
+        }
+
+        [Fact]
         public void LoginWhileNotConnectedCantLink()
         {
             Assert.Equal(LoginReturnCode.CantLink, new TClient().Login("name", "password").Code);

@@ -13,7 +13,7 @@ namespace quaravel.Func
         /// </summary>
         /// <param name="toEncryptString">要加密的字符串</param>
         /// <param name="Key">RSA密钥（XML格式）</param>
-        /// <returns>Base64代码</returns>
+        /// <returns>Base64代码，失败时返回null</returns>
         /// <remarks>RSA密钥（XML格式）例：
         /// <![CDATA[
         ///<RSAKeyValue><Modulus>...</Modulus><Exponent>...</Exponent><P>...</P><Q>...</Q><DP>...</DP><DQ>...</DQ><InverseQ>...</InverseQ><D>...</D></RSAKeyValue>]]>
@@ -25,15 +25,17 @@ namespace quaravel.Func
                 UnicodeEncoding converter = new UnicodeEncoding();
                 byte[] plaintext = converter.GetBytes(toEncryptString);
                 byte[] cryptograph;
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
-                rsa.FromXmlString(Key);
-                cryptograph = RSAEncrypt(plaintext, rsa.ExportParameters(false), false);
+                using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+                {
+                    rsa.FromXmlString(Key);
+                    cryptograph = RSAEncrypt(plaintext, rsa.ExportParameters(false), false);
+                }
                 return Base64_Encoding(cryptograph);
             }
             catch (Exception err)
             {
                 Console.WriteLine(err.Message);
-                return "";
+                return null;
             }
         }
 
@@ -41,22 +43,24 @@ namespace quaravel.Func
         /// RSA解密
         /// </summary>
         /// <param name="base64code">Base64编码</param>
-        /// <returns></returns>
+        /// <returns>失败时返回null</returns>
         public static string RSA_Decrypt(string base64code, string Key)
         {
             try
             {
                 UnicodeEncoding converter = new UnicodeEncoding();
-                RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
-                rsa.FromXmlString(Key);
-                byte[] cryptograph = Convert.FromBase64String(base64code);
-                byte[] plaintext = RSADecrypt(cryptograph, rsa.ExportParameters(true), false);
-                return converter.GetString(plaintext);
+                using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+                {
+                    rsa.FromXmlString(Key);
+                    byte[] cryptograph = Convert.FromBase64String(base64code);
+                    byte[] plaintext = RSADecrypt(cryptograph, rsa.ExportParameters(true), false);
+                    return converter.GetString(plaintext);
+                }
             }
             catch (Exception err)
             {
                 Console.WriteLine(err.Message);
-                return "";
+                return null;
             }
         }
 
@@ -71,9 +75,11 @@ namespace quaravel.Func
         {
             try
             {
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
-                RSA.ImportParameters(RSAKeyInfo);
-                return RSA.Encrypt(DataToEncrypt, DoOAEPPadding);
+                using (RSACryptoServiceProvider RSA = new RSACryptoServiceProvider())
+                {
+                    RSA.ImportParameters(RSAKeyInfo);
+                    return RSA.Encrypt(DataToEncrypt, DoOAEPPadding);
+                }
             }
             catch (CryptographicException e)
             {
@@ -93,9 +99,11 @@ namespace quaravel.Func
         {
             try
             {
-                RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
-                RSA.ImportParameters(RSAKeyInfo);
-                return RSA.Decrypt(DataToDecrypt, DoOAEPPadding);
+                using (RSACryptoServiceProvider RSA = new RSACryptoServiceProvider())
+                {
+                    RSA.ImportParameters(RSAKeyInfo);
+                    return RSA.Decrypt(DataToDecrypt, DoOAEPPadding);
+                }
             }
             catch (CryptographicException e)
             {
@@ -338,18 +346,21 @@ namespace quaravel.Func
             return AES_Encrypt(Data, _Key, _Vector);
         }
 
+        /// <summary>
+        /// 每次加密使用新的随机向量，向量放在返回数据的前16字节
+        /// </summary>
         public static byte[] AES_Encrypt(byte[] Data, byte[] Key)
         {
             byte[] _Key = (byte[])Key.Clone();
-            byte[] _Vector = new byte[] { 180, 175, 252, 164, 227, 170, 42, 70, 215, 238, 31, 147, 130, 7, 245, 122 };
-            return AES_Encrypt(Data, _Key, _Vector);
+            byte[] _Vector = new byte[16];
+            using (RandomNumberGenerator Rng = RandomNumberGenerator.Create()) Rng.GetBytes(_Vector);
+            byte[] encrypted = AES_Encrypt(Data, _Key, _Vector);
+            return encrypted == null ? null : BinArraySum(_Vector, encrypted);
         }
 
         public static byte[] AES_Encrypt(byte[] Data, string Key)
         {
-            byte[] _Key = System.Text.Encoding.UTF8.GetBytes(Key);
-            byte[] _Vector = new byte[] { 180, 175, 252, 164, 227, 170, 42, 70, 215, 238, 31, 147, 130, 7, 245, 122 };
-            return AES_Encrypt(Data, _Key, _Vector);
+            return AES_Encrypt(Data, System.Text.Encoding.UTF8.GetBytes(Key));
         }
 
         public static byte[] AES_Decrypt(byte[] Data, byte[] Key, byte[] Vector)
@@ -407,18 +418,23 @@ namespace quaravel.Func
             return AES_Decrypt(Data, _Key, _Vector);
         }
 
+        /// <summary>
+        /// 解密AES_Encrypt(Data, Key)的结果：前16字节为向量，其后为密文
+        /// </summary>
         public static byte[] AES_Decrypt(byte[] Data, byte[] Key)
         {
             byte[] _Key = (byte[])Key.Clone();
-            byte[] _Vector = new byte[] { 180, 175, 252, 164, 227, 170, 42, 70, 215, 238, 31, 147, 130, 7, 245, 122 };
-            return AES_Decrypt(Data, _Key, _Vector);
+            if (Data == null || Data.Length < 16) return null;
+            byte[] _Vector = new byte[16];
+            Array.Copy(Data, _Vector, 16);
+            byte[] _Data = new byte[Data.Length - 16];
+            Array.Copy(Data, 16, _Data, 0, _Data.Length);
+            return AES_Decrypt(_Data, _Key, _Vector);
         }
 
         public static byte[] AES_Decrypt(byte[] Data, string Key)
         {
-            byte[] _Key = System.Text.Encoding.UTF8.GetBytes(Key);
-            byte[] _Vector = new byte[] { 180, 175, 252, 164, 227, 170, 42, 70, 215, 238, 31, 147, 130, 7, 245, 122 };
-            return AES_Decrypt(Data, _Key, _Vector);
+            return AES_Decrypt(Data, System.Text.Encoding.UTF8.GetBytes(Key));
         }
 
         /// <summary>

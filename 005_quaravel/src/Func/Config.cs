@@ -91,9 +91,11 @@ namespace quaravel.Func
         {
             try
             {
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\ixnobex\\youjianqunfa");
-                object keyValues = key.GetValue(name);
-                return keyValues != null ? keyValues.ToString() : "";
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\ixnobex\\youjianqunfa"))
+                {
+                    object keyValues = key.GetValue(name);
+                    return keyValues != null ? keyValues.ToString() : "";
+                }
             }
             catch
             {
@@ -105,8 +107,10 @@ namespace quaravel.Func
         {
             try
             {
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\ixnobex\\youjianqunfa");
-                key.SetValue(name, value);
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\ixnobex\\youjianqunfa"))
+                {
+                    key.SetValue(name, value);
+                }
             }
             catch
             {

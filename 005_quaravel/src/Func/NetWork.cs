@@ -212,7 +212,10 @@ namespace quaravel.Func
                 Resp = Req.GetResponse();
                 if (!Resp.ContentType.ToLower().StartsWith(@"image/")) return null;
                 Stream = Resp.GetResponseStream();
-                Image RetVal = new Bitmap(Stream);
+                //图像在其生存期内都要读取它的数据流，网络流在下面关闭，所以先复制到内存流
+                MemoryStream Data = new MemoryStream();
+                Stream.CopyTo(Data);
+                Image RetVal = new Bitmap(Data);
                 return RetVal;
             }
             catch (WebException)
@@ -284,8 +287,9 @@ namespace quaravel.Func
         public static IPAddress GetNetIPAddress()
         {
             String RetText = GetUrlText(@"http://www.softhost.example/validate/ipaddress.asp?time=" + Time.TimestampStr());
-            if (String.IsNullOrEmpty(RetText)) return null;
-            return IPAddress.Parse(RetText);
+            IPAddress RetVal;
+            if (String.IsNullOrEmpty(RetText) || !IPAddress.TryParse(RetText.Trim(), out RetVal)) return null;
+            return RetVal;
         }
     }
 }

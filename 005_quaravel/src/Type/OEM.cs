@@ -104,9 +104,9 @@ namespace quaravel.Type
 
                             Byte[] ImageVal = new Byte[ImageList[i].Length];
                             MemoryStream.Read(ImageVal, 0, ImageVal.Length);
+                            //图像在其生存期内都要读取这个流，所以流不关闭
                             MemoryStream ImageStream = new MemoryStream(ImageVal, 0, ImageVal.Length);
                             ImageList[i].Image = Image.FromStream(ImageStream);
-                            ImageStream.Dispose();
                         }
                         return true;
                     }

@@ -1,9 +1,12 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Runtime.Serialization.Formatters;
 using System.Net;
 using System.Net.Sockets;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using quaravel.Func;
 
 namespace quaravel.Type
 {
@@ -96,6 +99,12 @@ namespace quaravel.Type
 
         #region TcpClient 接收
         /// <summary>
+        /// 接收缓冲：ReceiverClient上尚未取出的数据
+        /// </summary>
+        private Byte[] ReceiverBuffer;
+        private TcpClient ReceiverClient;
+
+        /// <summary>
         /// TCP接口接收数据二进制
         /// </summary>
         /// <param name="Client">TCP接口</param>
@@ -144,7 +153,12 @@ namespace quaravel.Type
         /// <returns>返回接收到的对象数据</returns>
         public T ReceiverData<T>(TcpClient Client)
         {
-            String s = ReceiverData_S(Client);
+            //每条消息以\r\n结尾：一次收到的多条逐条取出，收到一半的留到下次接着收
+            if (Client != ReceiverClient) { ReceiverClient = Client; ReceiverBuffer = null; }
+            ReceiverBuffer = BinHash.BinArraySum(ReceiverBuffer, ReceiverData_B(Client));
+            Int32 End = Array.IndexOf(ReceiverBuffer, (Byte)'\n');
+            String s = End < 0 ? null : Encoding.UTF8.GetString(ReceiverBuffer, 0, End);
+            if (End >= 0) ReceiverBuffer = ReceiverBuffer.Skip(End + 1).ToArray();
             T RetVal = default(T);
             if(s != null)
             {
@@ -279,8 +293,22 @@ namespace quaravel.Type
             //序列化时写入所有对象和数组的类型
             TypeNameHandling = TypeNameHandling.All,
             //对象类型的程序集格式为简单（仅含dll名没有版本等信息）
-            TypeNameAssemblyFormat = FormatterAssemblyStyle.Simple
+            TypeNameAssemblyFormat = FormatterAssemblyStyle.Simple,
+            //接收时只认本程序集(quaravel)的消息类型
+            SerializationBinder = new TMessageBinder()
         };
+
+        /// <summary>
+        /// 只解析本程序集中的类型名，对端给出的其他类型一律拒绝
+        /// </summary>
+        private class TMessageBinder : DefaultSerializationBinder
+        {
+            public override System.Type BindToType(string assemblyName, string typeName)
+            {
+                if (assemblyName != typeof(Sockets).Assembly.GetName().Name) throw new JsonSerializationException(typeName);
+                return base.BindToType(assemblyName, typeName);
+            }
+        }
         #endregion
     }
     #endregion

@@ -24,7 +24,7 @@ namespace quaravel.Type
 
         public bool Connection(string Host, int Port_TCP, int Port_UDP)
         {
-            if (IsConn)
+            if (m_Client != null)
             {
                 this.Disconnection();
             }
@@ -120,7 +120,7 @@ namespace quaravel.Type
                                 }
                                 Thread.Sleep(200);
                             }
-                            if (Time.TimeDiffMilli(S) >= 30000)
+                            if (ret == null && Time.TimeDiffMilli(S) >= 30000)
                             {
                                 ret = new TLoginReturn { Code = LoginReturnCode.TimeOut };
                             }
@@ -152,9 +152,9 @@ namespace quaravel.Type
             this.Sockets.SendData(new TJsonObject_Send { Action = "Goodbye", Guid = this.m_ClientGuid, Param = null }, m_Client_UDP);
             m_ClientGuid = Guid.Empty;
             ShakeHands = false;
-            m_Client.Close();
+            if (m_Client != null) m_Client.Close();
             m_Client = null;            
-            m_Client_UDP.Close();
+            if (m_Client_UDP != null) m_Client_UDP.Close();
             m_Client_UDP = null;
         }
 
@@ -169,12 +169,14 @@ namespace quaravel.Type
 
         private void HeartbeatFunc()
         {
-            while (m_Client_UDP != null)
+            //只为启动时的连接发心跳，断开或重新连接后结束
+            UdpClient Client_UDP = m_Client_UDP;
+            while (Client_UDP != null && m_Client_UDP == Client_UDP)
             {
-                this.Sockets.SendData(new TJsonObject_Send { Action = "Heartbeat", Guid = this.m_ClientGuid, Param = null }, m_Client_UDP);
+                this.Sockets.SendData(new TJsonObject_Send { Action = "Heartbeat", Guid = this.m_ClientGuid, Param = null }, Client_UDP);
                 for (int i = 0; i < 3; i++)
                 {
-                    if(m_Client_UDP==null)
+                    if(m_Client_UDP!=Client_UDP)
                         break;
                     Thread.Sleep(1000);
                 }
