@@ -160,7 +160,10 @@ namespace MailSend.AppStart
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MsgBox.ShowErrorBox(ex.Message);
+            }
             finally
             {
                 PublicValue.SolbeRia.End();

@@ -23,6 +23,8 @@ namespace Security.Tests
         private readonly Answer answer;
         private readonly IWebProxy previous = WebRequest.DefaultWebProxy;
         public readonly List<Uri> Requests = new List<Uri>();
+        /// <summary>Sent as the Content-Encoding header when set.</summary>
+        public string ContentEncoding;
 
         public HttpStub(Answer answer)
         {
@@ -59,7 +61,8 @@ namespace Security.Tests
                         answer(url, out string type, out byte[] body);
                         string head = type == null
                             ? "HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"
-                            : "HTTP/1.1 200 OK\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
+                            : "HTTP/1.1 200 OK\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n"
+                              + (ContentEncoding == null ? "" : "Content-Encoding: " + ContentEncoding + "\r\n") + "\r\n";
                         byte[] headBytes = Encoding.ASCII.GetBytes(head);
                         stream.Write(headBytes, 0, headBytes.Length);
                         if (type != null) stream.Write(body, 0, body.Length);

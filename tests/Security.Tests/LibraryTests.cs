@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Threading;
 using MailSend.Other.Func;
@@ -50,6 +51,9 @@ namespace Security.Tests
             new Bitmap(9, 4).Save(png, ImageFormat.Png);
             Image loaded = Image.FromStream(png);
             Assert.Equal(new Size(9, 4), ImageConv.ByteToImage(ImageConv.ImageToByte(loaded)).Size);
+            MemoryStream saved = new MemoryStream();
+            loaded.Save(saved, ImageFormat.Png);
+            Assert.Equal(saved.ToArray(), ImageConv.ImageToByte(loaded));
             Assert.Null(ImageConv.ImageToByte((Image)null));
         }
 
@@ -57,6 +61,11 @@ namespace Security.Tests
         public void GetUrlTextGivesEmptyOnFailure()
         {
             using (HttpStub.Text("正文"))
+                Assert.Equal("正文", NetWork.GetUrlText(new Uri("http://vendor.example/"), System.Text.Encoding.UTF8));
+            MemoryStream packed = new MemoryStream();
+            using (DeflateStream deflate = new DeflateStream(packed, CompressionMode.Compress))
+                deflate.Write(System.Text.Encoding.UTF8.GetBytes("正文"), 0, 6);
+            using (new HttpStub((Uri u, out string type, out byte[] body) => { type = "text/html"; body = packed.ToArray(); }) { ContentEncoding = "deflate" })
                 Assert.Equal("正文", NetWork.GetUrlText(new Uri("http://vendor.example/"), System.Text.Encoding.UTF8));
             using (HttpStub.Text(null))
                 Assert.Equal("", NetWork.GetUrlText("http://vendor.example/"));

@@ -159,6 +159,7 @@ namespace quaravel.Func
                 Req.Headers.Add("Accept-Language", "zh-CN");
                 Req.Headers.Add("Accept-Charset", "GBK,utf-8");
                 Req.Headers.Add("Accept-Encoding", "deflate");
+                Req.AutomaticDecompression = DecompressionMethods.Deflate;
                 Req.Headers.Add("Cache-Control", "no-cache");
 
                 return Req;

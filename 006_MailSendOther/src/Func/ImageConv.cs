@@ -27,7 +27,8 @@ namespace MailSend.Other.Func
                 //==[存储图片到流]====================================================
                 Image2.Save(ms, Image2.RawFormat);
                 //==[将[MemoryStream]存储到[Icon]]====================================
-                Icon = ms.GetBuffer();
+                Icon = ms.ToArray();
+                Image2.Dispose();
                 //==[返回转化后的图片数据流]==========================================
                 return Icon;
             }

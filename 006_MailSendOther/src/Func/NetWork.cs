@@ -65,6 +65,8 @@ namespace MailSend.Other.Func
                 var Request = (HttpWebRequest) WebRequest.Create(Uri);
                 Request.Accept = "text/html,*/*";
                 Request.Headers.Add("Accept-Encoding", "deflate");
+                // A server that honours the header answers compressed; this unpacks it.
+                Request.AutomaticDecompression = DecompressionMethods.Deflate;
                 Request.Headers.Add("Accept-Language", "zh-CN,zh;q=0.8");
                 Request.KeepAlive = true;
                 Request.UserAgent = "Mozilla/5.0 (compatible; MSIE 9.0; Windows NT 6.1; Trident/5.0)";
@@ -190,6 +192,7 @@ namespace MailSend.Other.Func
                 Request.Headers.Add("Accept-Language", "zh-Hans-CN,zh-Hans;q=0.5");
                 Request.Headers.Add("Accept-Charset", "utf-8,GBK;q=0.7,*;q=0.3");
                 Request.Headers.Add("Accept-Encoding", "deflate");
+                Request.AutomaticDecompression = DecompressionMethods.Deflate;
                 Request.UserAgent = "Mozilla/5.0 (compatible; MSIE 9.0; Windows NT 6.1; Trident/5.0)";
                 if (!CharVal.NullOrEmpty(BaseUrl))
                 {
@@ -274,7 +277,11 @@ namespace MailSend.Other.Func
                     return null;
                 }
                 Stream = Response.GetResponseStream();
-                Image Image = new Bitmap(Stream);
+                // The image reads its stream for as long as it lives, and the response stream is
+                // closed below, so the data is copied to a memory stream that stays open.
+                var Data = new MemoryStream();
+                Stream.CopyTo(Data);
+                Image Image = new Bitmap(Data);
                 return Image;
             }
             catch (WebException)
@@ -291,7 +298,8 @@ namespace MailSend.Other.Func
             }
             finally
             {
-                // Both are closed on every path, including the successful return.
+                // Both are closed on every path, including the successful return; the image
+                // keeps its own copy of the data.
                 if (Stream != null)
                 {
                     Stream.Close();

@@ -119,12 +119,13 @@ namespace MailSend.Other.Type
             //==============================================================================
             string _Tmp;
             var URL = m_RequestUri.AbsoluteUri;
+            var Method = m_Method;
             // Runs one request per hop. It stops when a response is not 3xx, or when a 3xx carries
             // no Location, because URL is then empty.
             while (!string.IsNullOrEmpty(URL))
             {
                 //==[请求开始]================================================================
-                WinHttp_Request.Open(m_Method, URL, System.Type.Missing);
+                WinHttp_Request.Open(Method, URL, System.Type.Missing);
                 //设置来源URL
                 if (m_Referer != null)
                 {
@@ -160,11 +161,18 @@ namespace MailSend.Other.Type
                 {
                     WinHttp_Request.Send(PostData);
                 }
-                // Any 3xx status leads to the Location header; integer division maps 301, 302, 303
-                // and 307 to 3. Anything else empties URL and ends the loop.
+                // Any 3xx status leads to the Location header, taken relative to the current URL;
+                // integer division maps 301, 302, 303 and 307 to 3. Anything else empties URL and
+                // ends the loop.
                 URL = (WinHttp_Request.Status/100 == 3
-                           ? WinHttp_Request.GetResponseHeader("Location")
+                           ? new Uri(new Uri(URL), WinHttp_Request.GetResponseHeader("Location")).AbsoluteUri
                            : "");
+                // As browsers do, the new location of a 302 or 303 is fetched with GET and no data.
+                if (WinHttp_Request.Status == 302 || WinHttp_Request.Status == 303)
+                {
+                    Method = "GET";
+                    PostData = null;
+                }
                 //==[写入COOKIE]==============================================================
                 if (m_CookieCollection != null)
                 {
@@ -207,10 +215,11 @@ namespace MailSend.Other.Type
             //==============================================================================
             string _Tmp;
             var URL = m_RequestUri.AbsoluteUri;
+            var Method = m_Method;
             while (!string.IsNullOrEmpty(URL))
             {
                 //==[请求开始]================================================================
-                WinHttp_Request.Open(m_Method, URL, System.Type.Missing);
+                WinHttp_Request.Open(Method, URL, System.Type.Missing);
                 //设置来源URL
                 if (m_Referer != null)
                 {
@@ -244,10 +253,16 @@ namespace MailSend.Other.Type
                 {
                     WinHttp_Request.Send(PostData);
                 }
-                // Any 3xx status leads to the Location header. Any other status ends the loop.
+                // Any 3xx status leads to the Location header, taken relative to the current URL.
+                // Any other status ends the loop.
                 URL = (WinHttp_Request.Status/100 == 3
-                           ? WinHttp_Request.GetResponseHeader("Location")
+                           ? new Uri(new Uri(URL), WinHttp_Request.GetResponseHeader("Location")).AbsoluteUri
                            : "");
+                if (WinHttp_Request.Status == 302 || WinHttp_Request.Status == 303)
+                {
+                    Method = "GET";
+                    PostData = null;
+                }
                 //==[写入COOKIE]==============================================================
                 if (m_CookieCollection != null)
                 {
@@ -455,7 +470,7 @@ namespace MailSend.Other.Type
                     // downloaded even when it is then thrown away.
                     Response.Body = (byte[]) WinHttp_Request.ResponseBody;
                     RURL = (WinHttp_Request.Status/100 == 3
-                                ? WinHttp_Request.GetResponseHeader("Location")
+                                ? new Uri(new Uri(RURL), WinHttp_Request.GetResponseHeader("Location")).AbsoluteUri
                                 : "");
                     //==[写入COOKIE]======================================
                     if (Cookies != null)
@@ -467,7 +482,9 @@ namespace MailSend.Other.Type
                 catch
                 {
                     // A status of -1 means no usable response was read. Headers and Body are null
-                    // in that case, so callers must check Status before using them.
+                    // in that case, so callers must check Status before using them. There is no
+                    // next hop, so the loop ends.
+                    RURL = "";
                     Response.Status = -1;
                     Response.StatusText = "Timerout";
                     Response.Headers = null;
@@ -525,11 +542,13 @@ namespace MailSend.Other.Type
             //==[请求实例]================================================
             var Response = new WinHttpResponseConfig();
             var RURL = url2.AbsoluteUri;
+            var Method = "POST";
             while (!string.IsNullOrEmpty(RURL))
             {
                 // Every hop is sent as POST with the same data, including hops reached through
-                // redirects.
-                WinHttp_Request.Open("POST", RURL, System.Type.Missing);
+                // 307 redirects. As browsers do, the new location of a 302 or 303 is fetched with
+                // GET and no data.
+                WinHttp_Request.Open(Method, RURL, System.Type.Missing);
                 // Content-Type is set before caller headers, so a caller Content-Type entry
                 // replaces it.
                 WinHttp_Request.SetRequestHeader("Content-Type",
@@ -575,8 +594,13 @@ namespace MailSend.Other.Type
                     Response.Headers = WinHttp_Request.GetAllResponseHeaders();
                     Response.Body = (byte[]) WinHttp_Request.ResponseBody;
                     RURL = (WinHttp_Request.Status/100 == 3
-                                ? WinHttp_Request.GetResponseHeader("Location")
+                                ? new Uri(new Uri(RURL), WinHttp_Request.GetResponseHeader("Location")).AbsoluteUri
                                 : "");
+                    if (Response.Status == 302 || Response.Status == 303)
+                    {
+                        Method = "GET";
+                        data = null;
+                    }
                     //==[写入COOKIE]======================================
                     if (Cookies != null)
                     {
@@ -586,7 +610,8 @@ namespace MailSend.Other.Type
                 }
                 catch
                 {
-                    // Same failure marking as Get: -1 status, null headers and body.
+                    // Same failure marking as Get: -1 status, null headers and body, loop ends.
+                    RURL = "";
                     Response.Status = -1;
                     Response.StatusText = "Timerout";
                     Response.Headers = null;

@@ -227,6 +227,7 @@ namespace MailSend.AppLogin
                     else
                         frmworkInfo.linkReg.Tag = PublicValue.SolbeRia.GetOEM("reglink");
                     frmworkInfo.ShowDialog();
+                    frmworkInfo.Dispose();
                 }
                 else if ((int)eec == 1102)
                     MsgBox.ShowErrorBox("登录密码错误！");
