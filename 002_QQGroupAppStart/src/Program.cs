@@ -22,11 +22,11 @@ namespace QQGroup.AppStart
             // come first.
             Application.SetCompatibleTextRenderingDefault(false);
             TAppObject appObj = new TAppObject();
-            if (!(appObj.Init()))
+            if (!appObj.Init())
             {
                 MsgBox.ShowAppError();
             }
-            quaravel.Update.TUpdate.CheckUpdate(0, ((quaravel.Type.TOEM)(appObj.OEM)).GetStr("officalurl"));
+            quaravel.Update.TUpdate.CheckUpdate(0, appObj.OEM.GetStr("officalurl"));
             appObj.Client.Connection("gate1.example", 8599, 8598);
             // If this connection fails, startup ends before the try block, so the disconnect below
             // is never reached.

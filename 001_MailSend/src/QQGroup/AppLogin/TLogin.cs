@@ -38,8 +38,6 @@ namespace QQGroup.AppLogin
         // 由窗体设计器使用的方法 - 不要用代码编辑器修改它的内容。
         private void InitializeComponent()
         {
-            //资源管理器------------------------------------------
-            new System.ComponentModel.ComponentResourceManager(typeof(TLogin));
             //窗口-----------------------------------------------
             this.grp_Login = new GroupBox();
             this.lbl_Reg = new LinkLabel();
@@ -76,7 +74,7 @@ namespace QQGroup.AppLogin
             this.lbl_Reg.TabStop = true;
             this.lbl_Reg.Tag = "";
             this.lbl_Reg.Text = "注册账号/找回密码";
-            this.lbl_Reg.LinkClicked += new LinkLabelLinkClickedEventHandler(this.LinkLabelChangePassword_LinkClicked);
+            this.lbl_Reg.LinkClicked += new LinkLabelLinkClickedEventHandler(this.LinkLabel_LinkClicked);
             //lbl_ChangePassword
             this.lbl_ChangePassword.AutoSize = true;
             this.lbl_ChangePassword.LinkBehavior = LinkBehavior.HoverUnderline;
@@ -87,7 +85,7 @@ namespace QQGroup.AppLogin
             this.lbl_ChangePassword.TabStop = true;
             this.lbl_ChangePassword.Tag = "";
             this.lbl_ChangePassword.Text = "修改密码";
-            this.lbl_ChangePassword.LinkClicked += new LinkLabelLinkClickedEventHandler(this.LinkLabelChangePassword_LinkClicked);
+            this.lbl_ChangePassword.LinkClicked += new LinkLabelLinkClickedEventHandler(this.LinkLabel_LinkClicked);
             //lbl_Password
             this.lbl_Password.Location = new Point(6, 47);
             this.lbl_Password.Name = "lbl_Password";
@@ -205,7 +203,7 @@ namespace QQGroup.AppLogin
         /// Shared by both links. Each link's Tag holds the URL that Init set, and an empty URL
         /// opens nothing.
         /// </summary>
-        void LinkLabelChangePassword_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        void LinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             LinkLabel LinkLabel_Item = (LinkLabel)sender;
             string Url = LinkLabel_Item.Tag.ToString();
