@@ -53,14 +53,14 @@ namespace quaravel.Update
         public static void CheckUpdate(int AppID, string WebUrl)
         {
             string Verfile = "http://www.softhost.example/validate/ver.asp?softid=qunchengyuan";
-            string Verison = GetUrlText(new Uri(Verfile), Encoding.Default, 30);
+            string Version = GetUrlText(new Uri(Verfile), Encoding.Default, 30);
             //版本号按固定格式(小数点)解析，与本机区域设置无关；不是数字的回复按连接失败处理
             Double ServerVar;
-            if (Verison != null && Verison != "" && Double.TryParse(Verison, NumberStyles.Float, CultureInfo.InvariantCulture, out ServerVar))
+            if (Version != null && Version != "" && Double.TryParse(Version, NumberStyles.Float, CultureInfo.InvariantCulture, out ServerVar))
             {
                 if (ServerVar > Var)
                 {
-                    MessageBox.Show(String.Format("软件已升级到 {0} 版，点击确定后软件将自动升级到最新版本。", Verison));
+                    MessageBox.Show(String.Format("软件已升级到 {0} 版，点击确定后软件将自动升级到最新版本。", Version));
                     try
                     {
                         Process.Start(WebUrl);

@@ -120,8 +120,7 @@ namespace quaravel.Func
         public static byte[] MD5(byte[] data)
         {
             MD5 hmd5 = new MD5CryptoServiceProvider();
-            byte[] Hash = hmd5.ComputeHash(data);
-            return Hash;
+            return hmd5.ComputeHash(data);
         }
 
         /// <summary>
@@ -168,8 +167,7 @@ namespace quaravel.Func
             using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 MD5 hmd5 = new MD5CryptoServiceProvider();
-                byte[] Hash = hmd5.ComputeHash(file);
-                return Hash;
+                return hmd5.ComputeHash(file);
             }
         }
 
@@ -191,9 +189,8 @@ namespace quaravel.Func
         /// <returns></returns>
         public static byte[] SHA1(byte[] data)
         {
-            SHA1 Hmd5 = new SHA1CryptoServiceProvider();
-            byte[] Hash = Hmd5.ComputeHash(data);
-            return Hash;
+            SHA1 hsha1 = new SHA1CryptoServiceProvider();
+            return hsha1.ComputeHash(data);
         }
 
         /// <summary>
@@ -239,9 +236,8 @@ namespace quaravel.Func
         {
             using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                SHA1 Hmd5 = new SHA1CryptoServiceProvider();
-                byte[] Hash = Hmd5.ComputeHash(file);
-                return Hash;
+                SHA1 hsha1 = new SHA1CryptoServiceProvider();
+                return hsha1.ComputeHash(file);
             }
         }
 

@@ -216,8 +216,7 @@ namespace quaravel.Func
                 //图像在其生存期内都要读取它的数据流，网络流在下面关闭，所以先复制到内存流
                 MemoryStream Data = new MemoryStream();
                 Stream.CopyTo(Data);
-                Image RetVal = new Bitmap(Data);
-                return RetVal;
+                return new Bitmap(Data);
             }
             catch (WebException)
             {

@@ -36,10 +36,8 @@ namespace quaravel.Func
         /// <returns>返回时间差,单位：毫秒</returns>
         public static Int64 TimeDiffMilli(DateTime StartTime, DateTime EndTime)
         {
-            Int64 RetVal;
             TimeSpan ts = new TimeSpan(EndTime.Ticks - StartTime.Ticks);
-            RetVal = (Int64)ts.TotalMilliseconds;
-            return RetVal;
+            return (Int64)ts.TotalMilliseconds;
         }
 
         /// <summary>
@@ -59,7 +57,7 @@ namespace quaravel.Func
         public static long Timestamp()
         {
             DateTime Stamptime = new DateTime(1970, 1, 1);
-            return (DateTime.UtcNow.Ticks - Stamptime.Ticks) / 10000;
+            return (DateTime.UtcNow.Ticks - Stamptime.Ticks) / TimeSpan.TicksPerMillisecond;
         }
 
         /// <summary>

@@ -49,8 +49,7 @@ namespace quaravel.Type
                 {
                     using (System.IO.StreamReader StreamReader = new System.IO.StreamReader(FilePath))
                     {
-                        Byte[] OBin = null;
-                        OBin = new Byte[StreamReader.BaseStream.Length];
+                        Byte[] OBin = new Byte[StreamReader.BaseStream.Length];
                         StreamReader.BaseStream.Read(OBin, 0, OBin.Length);
                         return LoadFile(OBin);
                     }

@@ -223,7 +223,7 @@ namespace quaravel.Type
         /// <returns>返回接收到的二进制数据</returns>
         public Byte[] ReceiverData_B(UdpClient Client, out IPEndPoint RemoteEndPoint)
         {
-            IPEndPoint riPEndPoint = new IPEndPoint(IPAddress.Any, 0); ;
+            IPEndPoint riPEndPoint = new IPEndPoint(IPAddress.Any, 0);
             try
             {
                 if (Client != null)
