@@ -75,8 +75,8 @@ namespace MailSend.AppStart
                     return;
                 }
 
-                string SysPath = System.Environment.SystemDirectory.ToString();
-                string AppPath = Application.StartupPath.ToString();
+                string SysPath = System.Environment.SystemDirectory;
+                string AppPath = Application.StartupPath;
                 Version Ver = System.Environment.OSVersion.Version;
                 Version CheckVer = new Version("6.2");
 

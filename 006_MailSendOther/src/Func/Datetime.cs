@@ -31,9 +31,8 @@ namespace MailSend.Other.Func
         public static long Timestamp()
         {
             var Dt = new DateTime(1970, 1, 1);
-            // A tick is 100 ns, so dividing by 10000 gives milliseconds, not seconds. One second
-            // after the epoch yields 1000.
-            return ((DateTime.UtcNow.Ticks - Dt.Ticks)/10000);
+            // Milliseconds, not seconds: one second after the epoch yields 1000.
+            return ((DateTime.UtcNow.Ticks - Dt.Ticks)/TimeSpan.TicksPerMillisecond);
         }
 
         /// <summary>
@@ -52,8 +51,7 @@ namespace MailSend.Other.Func
         public static DateTime Timestamp2DateTime(double d)
         {
             var startTime = new DateTime(1970, 1, 1, 8, 0, 0);
-            var time = startTime.AddSeconds(d);
-            return time;
+            return startTime.AddSeconds(d);
         }
 
         /// <summary>

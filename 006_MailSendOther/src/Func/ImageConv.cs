@@ -68,9 +68,8 @@ namespace MailSend.Other.Func
             var ms = new MemoryStream(Bytes);
             //==[声明将流[MemoryStream]转化为Image图片]===========================
             //==[存储到文件流中]==================================================
-            var IMG = Image.FromStream(ms);
             //==[返回图片]========================================================
-            return IMG;
+            return Image.FromStream(ms);
         }
     }
 }

@@ -270,8 +270,8 @@ namespace MailSend.Other.Func
             Stream Stream = null;
             try
             {
-                var I = (HttpWebRequest) WebRequest.Create(Url);
-                Response = I.GetResponse();
+                var Request = (HttpWebRequest) WebRequest.Create(Url);
+                Response = Request.GetResponse();
                 if (!Response.ContentType.ToLower().StartsWith("image/"))
                 {
                     return null;
@@ -281,8 +281,7 @@ namespace MailSend.Other.Func
                 // closed below, so the data is copied to a memory stream that stays open.
                 var Data = new MemoryStream();
                 Stream.CopyTo(Data);
-                Image Image = new Bitmap(Data);
-                return Image;
+                return new Bitmap(Data);
             }
             catch (WebException)
             {

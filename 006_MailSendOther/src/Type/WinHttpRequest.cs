@@ -147,7 +147,7 @@ namespace MailSend.Other.Type
                 foreach (var _HeaderKey in m_RequestHeaders.AllKeys)
                 {
                     _Tmp = m_RequestHeaders[_HeaderKey];
-                    if (!string.IsNullOrEmpty(_Tmp) && !string.IsNullOrEmpty(_Tmp))
+                    if (!string.IsNullOrEmpty(_Tmp))
                     {
                         WinHttp_Request.SetRequestHeader(_HeaderKey, _Tmp);
                     }
@@ -239,7 +239,7 @@ namespace MailSend.Other.Type
                 foreach (var _HeaderKey in m_RequestHeaders.AllKeys)
                 {
                     _Tmp = m_RequestHeaders[_HeaderKey];
-                    if (!string.IsNullOrEmpty(_Tmp) && !string.IsNullOrEmpty(_Tmp))
+                    if (!string.IsNullOrEmpty(_Tmp))
                     {
                         WinHttp_Request.SetRequestHeader(_HeaderKey, _Tmp);
                     }
